@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Destroy : MonoBehaviour {
+
+	virtual public void Start () 
+	{
+		Destroy(this.gameObject);
+	}
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DontDestroyOnLoad : MonoBehaviour {
+
+	virtual public void Awake () 
+	{
+		DontDestroyOnLoad (this.gameObject);
+	}
+}
