@@ -338,7 +338,7 @@ public static class Levels
 		GameObject crate = Place("Crate", "Untagged", Hex(3, 0));
 		PickUp pc = crate.AddComponent<PickUp>();
 		pc.crate = true;
-		pc.index = 1;
+		pc.index = 3;
 		pc.health = 2;
 		pc.content = cratePrefab.GetComponent<PickUp>().content;
 		pc.deathFX = deathFX.transform;
@@ -357,6 +357,7 @@ public static class Levels
 		sp.deathFX = deathFX.transform;
 		sp.waitSpawn = 2;
 		sp.pickup = 4;
+		sp.ranIndex = true;
 
 		GameObject box = Place("MessageBox", "Untagged", Hex(0, -1));
 		MessageBox mb = box.AddComponent<MessageBox>();

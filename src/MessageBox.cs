@@ -37,9 +37,9 @@ public class MessageBox : MonoBehaviour
 	//Continue with the text on pressing space
 	public void Update()
 	{
-		if (Input.GetKeyUp (KeyCode.Space))
+		if (messageActive && Input.GetKeyUp (KeyCode.Space))
 		{
-			// Each Space release moves one page ahead; on the last page it closes the box.
+			// While shown, each Space release moves one page ahead; on the last page it closes the box.
 			if (textIndex < content.Length-1) textIndex++;
 			else if (textIndex < content.Length) disableText();
 		}

@@ -173,8 +173,7 @@ public class Sensor : MonoBehaviour {
 				//SET MOB AWARENESS (SENSOR)
 				foreach(GameObject enemy in enemies)
 					{
-					// Unlike the checks in Update, enemies named Enemy_Star are not excluded here.
-					if(enemy.name != "Enemy_Sensor" && enemy.name.Contains("Crystal") == false)
+					if(enemy.name != "Enemy_Sensor" && enemy.name.Contains("Crystal") == false && enemy.name != "Enemy_Star")
 						(enemy.GetComponent(typeof(Enemy)) as Enemy).sensorActive = false;
 					}
 				enemies = null;
