@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The game keeps its state in statics: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the example does and plays typed commands through it.</summary>
+static class Game
+{
+	/// <summary>Waits out the splash and closes the menu: the player stands at hex (0,0) of test2.</summary>
+	public const string Begin = "wait 260\nclick continue();\nwait 1\n";
+
+	static readonly Dictionary<FieldInfo, object> initial = typeof(Player).Assembly.GetTypes()
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.ToDictionary(f => f, f => Copy(f.GetValue(null)));
+
+	public static string dataPath;
+
+	static object Copy(object value) { return value is Array ? ((Array)value).Clone() : value; }
+
+	/// <summary>Puts the game's statics back as they were at the start, then starts the game in a
+	/// new data folder, or in the given one.</summary>
+	public static void Start(string folder = null)
+	{
+		foreach (KeyValuePair<FieldInfo, object> f in initial)
+			f.Key.SetValue(null, Copy(f.Value));
+		dataPath = folder ?? Directory.CreateTempSubdirectory("hexgame").FullName;
+		Program.Start(dataPath);
+	}
+
+	/// <summary>Runs commands as the example does and returns what it printed.</summary>
+	public static string Play(string commands)
+	{
+		StringWriter output = new StringWriter();
+		Program.Play(new StringReader(commands), output);
+		return output.ToString();
+	}
+
+	public static GameObject Find(string name) { return GameObject.Find(name); }
+
+	public static Vector3 At(string name) { return GameObject.Find(name).transform.position; }
+
+	public static Vector3 Hex(float q, float r) { return Levels.Hex(q, r); }
+
+	/// <summary>Horizontal distance of the object from hex (q, r).</summary>
+	public static float Off(string name, float q, float r)
+	{
+		Vector3 d = At(name) - Hex(q, r);
+		return (float)Math.Sqrt(d.x * d.x + d.z * d.z);
+	}
+
+	/// <summary>Clones a level object onto hex (q, r), as the game's spawners do.</summary>
+	public static GameObject Put(string name, float q, float r)
+	{
+		return ((GameObject)UnityEngine.Object.Instantiate(Find(name), Hex(q, r), Quaternion.identity));
+	}
+
+	/// <summary>The text of the labels and buttons of the last frame.</summary>
+	public static List<string> Texts() { return Engine.gui.Where(c => c.kind != "texture").Select(c => c.text).ToList(); }
+
+	public static List<string> Textures() { return Engine.gui.Where(c => c.kind == "texture").Select(c => c.text).ToList(); }
+
+	public static string Save(int slot) { return File.ReadAllText(Path.Combine(dataPath, "savegame" + slot + ".txt")); }
+}
