@@ -61,6 +61,27 @@ static class Game
 		return ((GameObject)UnityEngine.Object.Instantiate(Find(name), Hex(q, r), Quaternion.identity));
 	}
 
+	/// <summary>Fires a shot prefab from hex (q, r) towards hex (toQ, toR) for owner, as the game's shooters do.</summary>
+	public static Projectile Fire(Transform prefab, float q, float r, float toQ, float toR, string owner)
+	{
+		Transform shot = (Transform)UnityEngine.Object.Instantiate(prefab, Hex(q, r) + new Vector3(0, 5, 0), Quaternion.LookRotation(Hex(toQ, toR) - Hex(q, r)));
+		shot.GetComponent<Projectile>().owner = owner;
+		return shot.GetComponent<Projectile>();
+	}
+
+	/// <summary>The shot a ranged enemy of test2 fires (damage 2, one unit a step).</summary>
+	public static Transform EnemyShot { get { return Find("Enemy_Stationary").GetComponent<Enemy>().projectile; } }
+
+	/// <summary>Destroys the named objects, for a test that wants no enemy nearby.</summary>
+	public static void Remove(params string[] names)
+	{
+		foreach (string name in names)
+			UnityEngine.Object.Destroy(Find(name));
+		Play("wait 1");
+	}
+
+	public static int Count(string name) { return Engine.Roots().Count(g => g.name == name); }
+
 	/// <summary>The text of the labels and buttons of the last frame.</summary>
 	public static List<string> Texts() { return Engine.gui.Where(c => c.kind != "texture").Select(c => c.text).ToList(); }
 
