@@ -27,6 +27,8 @@ public static class Levels
 			Shot("Strike_Lance", 7, 3, 0, 1, true, 0, null) };
 		enemyShot = Shot("Shot_Enemy", 2, 2, 1, 3, false, 0, null);
 		enemyStrike = Shot("Strike_Enemy", 2, 1, 0, 1, true, 0, null);
+		// An enemy strikes on its own hex: its reach covers the six around it.
+		enemyStrike.GetComponent<Collider>().radius = 12;
 		starShot = Shot("Shot_Star", 1, 2, 1, 2, false, 0, null);
 		crystalShot = Shot("Shot_Crystal", 2, 1, 1, 6, false, 0, null);
 

@@ -24,6 +24,17 @@ static class Game
 
 	static object Copy(object value) { return value is Array ? ((Array)value).Clone() : value; }
 
+	/// <summary>Writes an autosave of a fresh game in the given level, then starts the game from it.</summary>
+	public static void StartIn(int level)
+	{
+		Start();
+		int[] v = { level, 1, 0, 10, 3, 0, 3, 0, 3, 0, 0, 0, 0 };
+		File.WriteAllLines(Path.Combine(dataPath, "savegame0.txt"), v.Append(SaveLoad.parity(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11], v[12])).Select(n => SaveLoad.encrypt(n).ToString()));
+		PlayerPrefs.SetString("Slot0", "test" + level);
+		PlayerPrefs.Save();
+		Start(dataPath);
+	}
+
 	/// <summary>Puts the game's statics back as they were at the start, then starts the game in a
 	/// new data folder, or in the given one.</summary>
 	public static void Start(string folder = null)
@@ -64,9 +75,22 @@ static class Game
 	/// <summary>Fires a shot prefab from hex (q, r) towards hex (toQ, toR) for owner, as the game's shooters do.</summary>
 	public static Projectile Fire(Transform prefab, float q, float r, float toQ, float toR, string owner)
 	{
-		Transform shot = (Transform)UnityEngine.Object.Instantiate(prefab, Hex(q, r) + new Vector3(0, 5, 0), Quaternion.LookRotation(Hex(toQ, toR) - Hex(q, r)));
+		return Shoot(prefab, Hex(q, r), Hex(toQ, toR) - Hex(q, r), owner);
+	}
+
+	public static Projectile Shoot(Transform prefab, Vector3 at, Vector3 direction, string owner)
+	{
+		Transform shot = (Transform)UnityEngine.Object.Instantiate(prefab, at + new Vector3(0, 5, 0), Quaternion.LookRotation(direction));
 		shot.GetComponent<Projectile>().owner = owner;
 		return shot.GetComponent<Projectile>();
+	}
+
+	/// <summary>Player shots of the given count right on the named object: two damage each.</summary>
+	public static void Hit(string name, int shots)
+	{
+		for (int i = 0; i < shots; i++)
+			Shoot(Find("Player").GetComponent<PlayerStatus>().weapons[0], At(name), new Vector3(1, 0, 0), "player");
+		Play("wait 1");
 	}
 
 	/// <summary>The shot a ranged enemy of test2 fires (damage 2, one unit a step).</summary>

@@ -30,12 +30,11 @@ public class MenuTests
 		Game.Start();
 		Game.Play(Game.Begin);
 		Assert.Equal("test2", Application.loadedLevelName);
-		File.WriteAllText(Path.Combine(Game.dataPath, "savegame0.txt"), string.Join("\n", new[] { 3, 2, 150, 7, 2, 1, 3, 1, 3, 0, 0, 0, 0, SaveLoad.parity(3, 2, 150, 7, 2, 1, 3, 1, 3, 0, 0, 0, 0) }.Select(SaveLoad.encrypt)));
-		Game.Start(Game.dataPath);
+		Game.StartIn(3);
 		Game.Play("wait 5");
 		Assert.Equal("test3", Application.loadedLevelName);
-		Assert.Equal(150, PlayerStatus.exp);
-		Assert.Equal(1, PlayerStatus.range);
+		Assert.True(Game.Off("Player", 0, 0) < 0.1f);
+		Assert.NotNull(Game.Find("Platform"));
 	}
 
 	[Fact]
