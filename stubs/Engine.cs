@@ -417,7 +417,7 @@ namespace UnityEngine
 		public static int width { get; private set; }
 		public static int height { get; private set; }
 		public static bool showCursor { get; set; }
-		internal static bool fullScreen;
+		public static bool fullScreen { get; private set; }
 
 		internal static void Reset()
 		{
@@ -555,6 +555,8 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		internal static int level;
+
+		public static int GetQualityLevel() { return level; }
 
 		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
 

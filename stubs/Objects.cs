@@ -180,11 +180,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Behaviour : Component
-	{
-	}
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		internal bool awake, started;
 
@@ -297,6 +293,7 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
 		public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
+		public float GetFloat(string propertyName) { object v; return properties.TryGetValue(propertyName, out v) ? (float)v : 0; }
 
 		internal Material Copy()
 		{

@@ -114,12 +114,15 @@ public class MenuTests
 		Game.Play("click cancel();\nwait 1\nclick options();\nwait 1");
 		Assert.Contains("//Fastest", Game.Texts());
 		Assert.Contains("//1024 x 768", Game.Texts());
-		Game.Play("rclick changeQuality();\nclick changeResolution();\nclick changeVolume()\nclick apply();\nwait 1");
+		Game.Play("rclick changeQuality();\nclick changeResolution();\nclick fullscreen();\nclick changeVolume()\nclick apply();\nwait 1");
 		Assert.Equal(5, PlayerPrefs.GetInt("quality", -1));
 		Assert.Equal(1, PlayerPrefs.GetInt("currentResolution", -1));
-		Assert.Equal(1, PlayerPrefs.GetInt("windowed", -1));
+		Assert.Equal(0, PlayerPrefs.GetInt("windowed", -1));
 		Assert.Equal(6, PlayerPrefs.GetInt("audioVolume", -1));
 		Assert.Equal(1152, Screen.width);
 		Assert.Equal(864, Screen.height);
+		Assert.True(Screen.fullScreen);
+		Assert.Equal(5, QualitySettings.GetQualityLevel());
+		Assert.Equal(6 / 5f * 0.25f, AudioListener.volume, 3);
 	}
 }

@@ -201,6 +201,7 @@ public class PlayTests
 		Game.Fire(Game.EnemyShot, 2, 0, 1, 0, "enemy");
 		Game.Play("hold 20 F");
 		Assert.Equal(8, PlayerStatus.plHealth);
+		Assert.Equal(0.2f, Game.Find("Marker").renderer.material.GetFloat("_Cutoff"), 3);
 		PlayerStatus.multiplier = 2;
 		Game.Fire(Game.EnemyShot, 2, 0, 1, 0, "enemy");
 		Game.Play("hold 20 F");
