@@ -87,11 +87,17 @@ public class LevelTests
 	public void CameraFollowsCursorIsDrawnAtTheMouseAndTheWalkClipPlays()
 	{
 		Game.Start();
-		Game.Play(Game.Begin + "mouse 7.5 13\npress W\nwait 6");
-		Assert.StartsWith("walk_", Game.Find("Player").GetComponent<Animation>().playing);
+		Game.Play(Game.Begin + "mouse 300 0\npress W\nwait 6");
+		Assert.Equal("walk_F", Game.Find("Player").GetComponent<Animation>().playing);
 		Assert.True((Game.At("Main Camera") - Game.At("Player") - new Vector3(8, 15, 0)).magnitude < 0.01f);
+		Game.Play("wait 20\npress S\nwait 6");
+		Assert.Equal("walk_B", Game.Find("Player").GetComponent<Animation>().playing);
 		Game.Play("wait 20");
 		Assert.Equal("idle", Game.Find("Player").GetComponent<Animation>().playing);
+		Object.Instantiate(Game.Find("Player").GetComponent<Player>().deathFX, Vector3.up, Quaternion.identity);
+		Assert.Equal(1, Game.Count("DeathFX(Clone)"));
+		Game.Play("wait 1");
+		Assert.Equal(0, Game.Count("DeathFX(Clone)"));
 		Assert.False(Screen.showCursor);
 		GuiCall cursor = Engine.gui[Engine.gui.Count - 1];
 		Assert.Equal("cursor", cursor.text);

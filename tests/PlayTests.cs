@@ -139,9 +139,10 @@ public class PlayTests
 		Game.Start();
 		Game.Play(Game.Begin);
 		PlayerStatus.pick[3] = 1;
-		Game.Play("hold 2 Alpha3\nhold 200 F\nwait 1");
+		Game.Remove("Enemy_Ranged", "Enemy_Flying");
+		Game.Play("hold 2 Alpha3\nhold 180 F\nwait 20\npress W\nwait 20");
 		Assert.True(Player.turboActive);
-		Assert.NotNull(Game.Find("Turbo(Clone)"));
+		Assert.True(Game.Off("Turbo(Clone)", 2, 0) < 0.1f);
 		Game.Play("hold 60 F\nwait 1");
 		Assert.False(Player.turboActive);
 		Assert.Null(Game.Find("Turbo(Clone)"));
