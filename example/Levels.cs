@@ -47,11 +47,11 @@ public static class Levels
 		pickups = new GameObject[5];
 		string[] kinds = { "Shield", "Mine", "Bomb", "Turbo", "Health" };
 		for (int i = 0; i < 5; i++)
-			pickups[i] = PickUpPrefab("PickUp_" + kinds[i], false, i);
-		cratePrefab = PickUpPrefab("Crate", true, 0);
-		laserDrop = WeaponPrefab("Weapon_Laser", 1, false);
-		plasmaDrop = WeaponPrefab("Weapon_Plasma", 2, false);
-		maceDrop = WeaponPrefab("Weapon_Mace", 4, true);
+			pickups[i] = MakePickUp("PickUp_" + kinds[i], false, i);
+		cratePrefab = MakePickUp("Crate", true, 0);
+		laserDrop = MakeWeapon("Weapon_Laser", 1, false);
+		plasmaDrop = MakeWeapon("Weapon_Plasma", 2, false);
+		maceDrop = MakeWeapon("Weapon_Mace", 4, true);
 
 		childPrefab = Unit("Enemy_Child", "Enemy");
 		Enemy child = EnemyParts(childPrefab, 3, false);
@@ -148,7 +148,8 @@ public static class Levels
 		return go;
 	}
 
-	static GameObject PickUpPrefab(string name, bool crate, int index)
+	/// <summary>Made while a level is built, this is a level object; otherwise a prefab.</summary>
+	static GameObject MakePickUp(string name, bool crate, int index)
 	{
 		GameObject go = new GameObject(name);
 		PickUp p = go.AddComponent<PickUp>();
@@ -162,7 +163,7 @@ public static class Levels
 		return go;
 	}
 
-	static GameObject WeaponPrefab(string name, int weapon, bool melee)
+	static GameObject MakeWeapon(string name, int weapon, bool melee)
 	{
 		GameObject go = new GameObject(name);
 		PickUpWeapon w = go.AddComponent<PickUpWeapon>();
@@ -337,21 +338,9 @@ public static class Levels
 		b.health = 4;
 		b.deathFX = deathFX.transform;
 
-		GameObject crate = Place("Crate", "Untagged", Hex(3, 0));
-		PickUp pc = crate.AddComponent<PickUp>();
-		pc.crate = true;
-		pc.index = 3;
-		pc.health = 2;
-		pc.content = cratePrefab.GetComponent<PickUp>().content;
-		pc.deathFX = deathFX.transform;
-		crate.AddComponent<Collider>().radius = 4;
-		crate.AddComponent<AudioSource>();
-		GameObject loose = Place("PickUp", "Untagged", Hex(0, 1));
-		loose.AddComponent<PickUp>().deathFX = deathFX.transform;
-		loose.AddComponent<Collider>().radius = 4;
-		GameObject weapon = Place("Weapon", "Untagged", Hex(-1, 1));
-		weapon.AddComponent<PickUpWeapon>().weapon = 1;
-		weapon.AddComponent<Collider>().radius = 4;
+		MakePickUp("Crate", true, 3).transform.position = Hex(3, 0);
+		MakePickUp("PickUp", false, 0).transform.position = Hex(0, 1);
+		MakeWeapon("Weapon", 1, false).transform.position = Hex(-1, 1);
 		GameObject pickSpawn = Place("SpawnPoint_Pick", "Untagged", Hex(1, -1));
 		SpawnPoint_Pick sp = pickSpawn.AddComponent<SpawnPoint_Pick>();
 		sp.child = cratePrefab.transform;
