@@ -51,7 +51,7 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
+			GameObject go = target as GameObject;
 			if (!missing(go))
 				go.kept = true;
 		}
