@@ -354,18 +354,25 @@ namespace UnityEngine
 
 		static void Trigger(Tuple<Collider, Collider> pair, string name)
 		{
-			Send(pair.Item1.gameObject, name, pair.Item2);
-			Send(pair.Item2.gameObject, name, pair.Item1);
+			Type[] parameter = { typeof(Collider) };
+			Send(pair.Item1.gameObject, name, parameter, new object[] { pair.Item2 });
+			Send(pair.Item2.gameObject, name, parameter, new object[] { pair.Item1 });
 		}
 
-		static void Send(GameObject go, string name, Collider other)
+		/// <summary>Calls the method on every live script of the object; false when none has it.</summary>
+		internal static bool Send(GameObject go, string name, Type[] parameters, object[] args)
 		{
+			bool received = false;
 			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToList())
 			{
-				MethodInfo m = Method(b.GetType(), name, new[] { typeof(Collider) });
+				MethodInfo m = Method(b.GetType(), name, parameters);
 				if (m != null && b.alive)
-					Call(b, m, new object[] { other });
+				{
+					received = true;
+					Call(b, m, args);
+				}
 			}
+			return received;
 		}
 
 		internal static void ScheduleDestroy(GameObject go, float delay)

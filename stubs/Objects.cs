@@ -115,17 +115,7 @@ namespace UnityEngine
 		/// <summary>Calls the method of that name, with no parameter, on every script of the object.</summary>
 		public void SendMessage(string methodName)
 		{
-			bool received = false;
-			foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
-			{
-				MethodInfo m = Engine.Method(b.GetType(), methodName, Type.EmptyTypes);
-				if (m != null)
-				{
-					received = true;
-					Engine.Call(b, m, null);
-				}
-			}
-			if (!received)
+			if (!Engine.Send(this, methodName, Type.EmptyTypes, null))
 				Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");
 		}
 
