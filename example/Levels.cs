@@ -6,7 +6,7 @@ public static class Levels
 {
 	static GameObject deathFX, spawnFX, sensorFX, lvlUp, turboPrefab, shieldPrefab, minePrefab, bombPrefab;
 	static GameObject enemyShot, enemyStrike, starShot, crystalShot, childPrefab, smallCrystal, cratePrefab;
-	static GameObject laserDrop, plasmaDrop, maceDrop;
+	static GameObject plasmaDrop, maceDrop;
 	static GameObject[] weapons, pickups;
 	static AudioClip sound = new AudioClip("sound");
 
@@ -49,7 +49,6 @@ public static class Levels
 		for (int i = 0; i < 5; i++)
 			pickups[i] = MakePickUp("PickUp_" + kinds[i], false, i);
 		cratePrefab = MakePickUp("Crate", true, 0);
-		laserDrop = MakeWeapon("Weapon_Laser", 1, false);
 		plasmaDrop = MakeWeapon("Weapon_Plasma", 2, false);
 		maceDrop = MakeWeapon("Weapon_Mace", 4, true);
 
