@@ -18,6 +18,7 @@ public class SaveLoad : MonoBehaviour
         PlayerStatus.expToLevel = 1000;
         PlayerStatus.exp = 0;
         PlayerStatus.plHealthMax = 10;
+        PlayerStatus.multiplier = 1f;
         PlayerStatus.plHealth = 10;
         PlayerStatus.lives = 3;
         PlayerStatus.maxRange = 0;
@@ -114,9 +115,10 @@ public class SaveLoad : MonoBehaviour
         {
             GameObject.FindWithTag("Player").SendMessage("freeWP");
             PlayerStatus.level = SaveLoad.decrypt(_eLevel);
-            // expToLevel and plHealthMax are derived from the level and not stored, so level must
-            // be applied first.
+            // expToLevel, plHealthMax and multiplier are derived from the level and not stored, so
+            // level must be applied first.
             PlayerStatus.expToLevel = PlayerStatus.expToLevelArr[PlayerStatus.level - 1];
+            PlayerStatus.multiplier = PlayerStatus.multArr[PlayerStatus.level - 1];
             PlayerStatus.exp = SaveLoad.decrypt(_eExp);
             PlayerStatus.plHealthMax = (int)(10 * PlayerStatus.multArr[PlayerStatus.level - 1]);
             PlayerStatus.plHealth = SaveLoad.decrypt(_ePlHealth);

@@ -24,11 +24,12 @@ static class Game
 
 	static object Copy(object value) { return value is Array ? ((Array)value).Clone() : value; }
 
-	/// <summary>Writes an autosave of a fresh game in the given level, then starts the game from it.</summary>
-	public static void StartIn(int level)
+	/// <summary>Writes an autosave of a fresh game in the given level, at the given player level,
+	/// then starts the game from it.</summary>
+	public static void StartIn(int level, int rank = 1)
 	{
 		Start();
-		int[] v = { level, 1, 0, 10, 3, 0, 3, 0, 3, 0, 0, 0, 0 };
+		int[] v = { level, rank, 0, 10, 3, 0, 3, 0, 3, 0, 0, 0, 0 };
 		File.WriteAllLines(Path.Combine(dataPath, "savegame0.txt"), v.Append(SaveLoad.parity(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11], v[12])).Select(n => SaveLoad.encrypt(n).ToString()));
 		PlayerPrefs.SetString("Slot0", "test" + level);
 		PlayerPrefs.Save();

@@ -103,6 +103,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void LoadSetsTheMultiplierOfTheSavedLevelAndNewGameResetsIt()
+	{
+		Game.StartIn(2, 5);
+		Game.Play(Game.Begin + "hold 50 F\nwait 20");
+		Game.Fire(Game.EnemyShot, 1, 0, 0, 0, "enemy");
+		Game.Play("hold 20 F");
+		Assert.Equal(9, PlayerStatus.plHealth);
+		Game.Play("press Escape\nwait 1\nclick newGame();\nwait 1\nclick confirm();\nwait 100\nhold 50 F\nwait 20");
+		Game.Fire(Game.EnemyShot, 1, 0, 0, 0, "enemy");
+		Game.Play("hold 20 F");
+		Assert.Equal(8, PlayerStatus.plHealth);
+	}
+
+	[Fact]
 	public void OptionsStepBothWaysApplyStoresAndCancelRestores()
 	{
 		Game.Start();
