@@ -151,21 +151,21 @@ public class Player : MonoBehaviour
 					shieldActive = true;
 					usedPower = true;
 				}
-				if (Input.GetKey(KeyCode.Alpha1) && PlayerStatus.pick[1] > 0)
+				else if (Input.GetKey(KeyCode.Alpha1) && PlayerStatus.pick[1] > 0)
 				{
 					Transform tempObj = Instantiate(mine, newWP, Quaternion.LookRotation(lookWP-oldWP)) as Transform;
 					tempObj.GetComponent<Bomb>().startPos = oldPos + heading;
 					PlayerStatus.pick[1]--;
 					usedPower = true;
 				}
-				if (Input.GetKey(KeyCode.Alpha2) && PlayerStatus.pick[2] > 0)
+				else if (Input.GetKey(KeyCode.Alpha2) && PlayerStatus.pick[2] > 0)
 				{
 					Transform tempObj = Instantiate(bomb, newWP, Quaternion.LookRotation(lookWP-oldWP)) as Transform;
 					tempObj.GetComponent<Bomb>().startPos = oldPos + heading;
 					PlayerStatus.pick[2]--;
 					usedPower = true;
 				}
-				if (Input.GetKey(KeyCode.Alpha3) && PlayerStatus.pick[3] > 0 && !turboActive)
+				else if (Input.GetKey(KeyCode.Alpha3) && PlayerStatus.pick[3] > 0 && !turboActive)
 				{
 					Instantiate(turbo, transform.position, Quaternion.identity);
 					movSpeed = 2;

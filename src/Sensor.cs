@@ -100,19 +100,16 @@ public class Sensor : MonoBehaviour {
 			
 		if(targAq == false)
 			{
-			// The tempFX check makes the reset run once, after detection is lost, rather than
-			// every key press.
-			if(tempFX != null)
+			// The tempFX check makes the reset run once, at the first turn start after detection is
+			// lost, rather than every key press; the effect goes with it.
+			if(tempFX != null && statics.currentDuration == 0)
 				{
 			
 				enemies = GameObject.FindGameObjectsWithTag("Enemy");	
-				if(statics.currentDuration == 0)
+				foreach(GameObject enemy in enemies)
 					{
-					foreach(GameObject enemy in enemies)
-						{
-						if(enemy.name != "Enemy_Sensor" && enemy.name.Contains("Crystal") == false && enemy.name != "Enemy_Star")
-							(enemy.GetComponent(typeof(Enemy)) as Enemy).sensorActive = false;
-						}
+					if(enemy.name != "Enemy_Sensor" && enemy.name.Contains("Crystal") == false && enemy.name != "Enemy_Star")
+						(enemy.GetComponent(typeof(Enemy)) as Enemy).sensorActive = false;
 					}
 				enemies = null;
 				

@@ -259,7 +259,7 @@ public class Star : MonoBehaviour {
 		{
 		
 		//INTERPOLATION
-		transform.Translate(((newWP - oldWP))/statics.turnDuration);
+		transform.Translate(((newWP - oldWP))/statics.turnDuration, Space.World);
 		
 		//LOCOMOTION
 		if(transform.forward != newWP - oldWP)

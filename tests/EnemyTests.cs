@@ -90,6 +90,21 @@ public class EnemyTests
 		Assert.Equal(10, PlayerStatus.exp);
 	}
 
+	[Fact]
+	public void StarStaysOnTheLineBetweenItsHexesMidTurn()
+	{
+		Game.Start();
+		Game.Play(Game.Begin);
+		Vector3 from = Game.At("Enemy_Star");
+		Game.Play("press F\nwait 7");
+		Vector3 mid = Game.At("Enemy_Star");
+		Game.Play("wait 13");
+		Vector3 to = Game.At("Enemy_Star");
+		Vector3 along = (to - from).normalized;
+		Assert.True((mid - from - Vector3.Dot(mid - from, along) * along).magnitude < 0.1f);
+		Assert.InRange(Vector3.Dot(mid - from, along), 1, (to - from).magnitude - 1);
+	}
+
 	/// <summary>Which of the six hex directions, 0 to 5 as ranHead numbers them, a vector points along.</summary>
 	static int Way(Vector3 v)
 	{
@@ -126,18 +141,25 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void CrystalSpawnsSmallCrystalsTenHexesOutThatBurstUnderCrystalShotsAndDropsAWeapon()
+	public void CrystalSpawnsSmallCrystalsTenHexesOutAndDropsAWeapon()
 	{
 		Game.Start();
 		Game.Play(Game.Begin + "hold 100 F\nwait 20");
 		Assert.True(Game.Off("Enemy_Crystal_Small(Clone)", 19, -9) < 0.1f);
-		Game.Shoot(Game.Find("Enemy_Crystal").GetComponent<Crystal>().projectile, Game.At("Enemy_Crystal_Small(Clone)"), new Vector3(1, 0, 0), "crystal");
-		Game.Play("wait 1");
-		Assert.Equal(6, Engine.Roots().Count(g => g.name == "Shot_Crystal(Clone)" && g.GetComponent<Projectile>().owner == "crystal1"));
 		Game.Hit("Enemy_Crystal", 5);
 		Assert.Null(Game.Find("Enemy_Crystal"));
 		Assert.True(Game.Off("Weapon_Mace(Clone)", 9, -9) < 0.1f);
 		Assert.Equal(10, PlayerStatus.exp);
+	}
+
+	[Fact]
+	public void CrystalShotReachesASmallCrystalWhichBurstsSixWays()
+	{
+		Game.Start();
+		Game.Play(Game.Begin);
+		PlayerStatus.plHealth = 100;
+		int[] bursts = Enumerable.Range(0, 20).Select(turn => { Game.Play("press F\nwait 20"); return Engine.Roots().Count(g => g.name == "Shot_Crystal(Clone)" && g.GetComponent<Projectile>().owner == "crystal1" && (g.transform.position - Game.Hex(19, -9)).magnitude < 20); }).ToArray();
+		Assert.Contains(6, bursts);
 	}
 
 	[Fact]
@@ -151,6 +173,17 @@ public class EnemyTests
 		Assert.NotNull(Game.Find("SensorFX(Clone)"));
 		Assert.True(Game.Find("Enemy_Ranged").GetComponent<Enemy>().sensorActive);
 		Assert.True(Game.Find("Enemy_Stationary").GetComponent<Enemy>().sensorActive);
+	}
+
+	[Fact]
+	public void LeavingTheSensorWithAKeyHeldEndsTheAlert()
+	{
+		Game.Start();
+		Game.Play(Game.Begin + "press D\nwait 20\npress Space\nwait 2\npress Space\nwait 2\npress D\nwait 20\npress D\nwait 20\npress F\nwait 20");
+		Assert.True(Game.Find("Enemy_Melee").GetComponent<Enemy>().sensorActive);
+		Game.Play("hold 32 W\nwait 20\npress F\nwait 20");
+		Assert.Null(Game.Find("SensorFX(Clone)"));
+		Assert.False(Game.Find("Enemy_Melee").GetComponent<Enemy>().sensorActive);
 	}
 
 	[Fact]

@@ -134,6 +134,16 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void KeysForSeveralPowerUpsHeldInOneTurnUseOne()
+	{
+		Game.Start();
+		Game.Play(Game.Begin);
+		PlayerStatus.pick = new[] { 2, 2, 2, 2 };
+		Game.Play("hold 2 Space Alpha1 Alpha3\nwait 20");
+		Assert.Equal(new[] { 1, 2, 2, 2 }, PlayerStatus.pick);
+	}
+
+	[Fact]
 	public void TurboLastsFifteenTurns()
 	{
 		Game.Start();
