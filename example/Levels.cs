@@ -30,7 +30,7 @@ public static class Levels
 		// An enemy strikes on its own hex: its reach covers the six around it.
 		enemyStrike.GetComponent<Collider>().radius = 12;
 		starShot = Shot("Shot_Star", 1, 2, 1, 2, false, 0, null);
-		crystalShot = Shot("Shot_Crystal", 2, 1, 1, 6, false, 0, null);
+		crystalShot = Shot("Shot_Crystal", 2, 1, 1, 10, false, 0, null);
 
 		turboPrefab = new GameObject("Turbo");
 		turboPrefab.AddComponent<turbo>();

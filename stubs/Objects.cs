@@ -216,7 +216,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return ReferenceEquals(parentTransform, null) ? localRotation : parentTransform.rotation * localRotation; }
-			set { localRotation = ReferenceEquals(parentTransform, null) ? value : parentTransform.rotation.inverse * value; }
+			set { localRotation = ReferenceEquals(parentTransform, null) ? value.unit : parentTransform.rotation.inverse * value.unit; }
 		}
 
 		/// <summary>The rotated z axis; setting it looks that way, and a zero vector changes nothing.</summary>

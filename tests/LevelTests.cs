@@ -103,6 +103,6 @@ public class LevelTests
 		Assert.Equal("cursor", cursor.text);
 		Assert.Equal(Engine.mouse.x - 16, cursor.rect.x, 3);
 		Assert.Equal(Screen.height - Engine.mouse.y - 16, cursor.rect.y, 3);
-		Assert.Equal(90, Game.Find("Marker").transform.rotation.y, 3);
+		Assert.Equal(-1, Game.Find("Marker").transform.forward.z, 3);
 	}
 }
