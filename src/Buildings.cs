@@ -96,10 +96,14 @@ public class Buildings : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the origin tile is freed; the other tiles of a larger building stay occupied.
+	/// Frees the whole block that Start marked.
 	/// </summary>
 	virtual public void OnDestroy () 
 	{
-		statics.occupied[(int) startPos.x + 500, (int) startPos.y + 500] = false;
+		for(int i=0; i<size_X; i++)
+		{
+			for(int j=0; j<size_Y; j++)
+				statics.occupied[(int) startPos.x + 500 + i, (int) startPos.y + 500 + j] = false;
+		}
 	}
 }

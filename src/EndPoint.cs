@@ -65,8 +65,7 @@ public class EndPoint : MonoBehaviour {
 			
 			for ( int i = 0; i < 1000; i++ ) 
 			{
-				// j starts at 1, so row index 0 is not cleared.
-				for ( int j = 1; j < 1000; j++ ) 
+				for ( int j = 0; j < 1000; j++ ) 
 					statics.occupied[i,j] = false;
 			}
 			

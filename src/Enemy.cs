@@ -85,8 +85,10 @@ public class Enemy : MonoBehaviour {
 	public virtual void Start () {
 
 		//gameplay
+		// A random start is drawn again until it lands on a free cell.
 		if (ranStart)
-			startPos = new Vector2(Random.Range(-5,6), Random.Range(-5,6));
+			do startPos = new Vector2(Random.Range(-5,6), Random.Range(-5,6));
+			while (statics.occupied[(int)startPos.x+500,(int)startPos.y+500]);
 		oldPos = startPos;
 		transform.position = new Vector3((startPos.x+statics.g*startPos.y)*statics.r, 0, statics.b*startPos.y*statics.r);
 		oldWP = transform.position;
@@ -353,11 +355,13 @@ public class Enemy : MonoBehaviour {
 		if (tempFX != null)
 			Destroy(tempFX.gameObject);
 		statics.occupied[(int)(oldPos.x)+500,(int)(oldPos.y)+500] = false;
-		// Frees the reserved destination cell too, since it is claimed in Update before the move
-		// happens. For a stationary enemy heading and flyHead are left as they were, so this may
-		// clear a cell it never claimed.
-		statics.occupied[(int)(oldPos.x + heading.x + flyHead.x)+500,(int)(oldPos.y + heading.y + flyHead.y)+500] = false;
-		statics.occupied[(int)(spawnTile.x)+500,(int)(spawnTile.y)+500] = false;
+		// Frees the reserved destination cell too while a move is planned, since it is claimed in
+		// Update before the move happens; a stationary enemy claims none.
+		if (hasWP == true && stationary == false)
+			statics.occupied[(int)(oldPos.x + heading.x + flyHead.x)+500,(int)(oldPos.y + heading.y + flyHead.y)+500] = false;
+		// The spawn cell is held only while a spawn is pending.
+		if (spawning == true)
+			statics.occupied[(int)(spawnTile.x)+500,(int)(spawnTile.y)+500] = false;
 	}
 	
 	
@@ -428,9 +432,8 @@ public class Enemy : MonoBehaviour {
 	public virtual Vector2 huntHead(object locOld)
 	{
 		int closest = -1;
-		// Distances are truncated to int when stored, so among near-equal distances the lower
-		// direction index wins.
-		int closestVal = 100000;
+		// Among equal distances the lower direction index wins.
+		float closestVal = 100000;
 		var found = false;
 		for (int loc = 0; loc < 6; loc++)
 		{
@@ -449,7 +452,7 @@ public class Enemy : MonoBehaviour {
 				// only turn to face. Occupancy is tested around oldPos rather than locOld.
 				if (statics.occupied[(int)(oldPos.x + huntDir[loc].x)+500,(int)(oldPos.y + huntDir[loc].y)+500] == false || stationary == true)
 				{
-					closestVal = (int)huntDist[loc];
+					closestVal = huntDist[loc];
 					closest = loc;
 					found = true;
 				}

@@ -8,9 +8,9 @@ public class Marker : MonoBehaviour
 	{
 		float dirX = 90f;
 		Quaternion transformrotation = transform.rotation;
-		// Writes 90 straight into the y component of the quaternion, not into an angle, and does
-		// it every frame, so any rotation made elsewhere is overwritten.
-		transformrotation.y = dirX;
+		// Turns the marker to 90 degrees about the vertical axis every frame, whichever way its
+		// parent faces.
+		transformrotation = Quaternion.Euler(0, dirX, 0);
 		transform.rotation = transformrotation;
 	}
 }

@@ -13,6 +13,7 @@ public class PickUp : MonoBehaviour
     public Transform deathFX;
     public Transform parent;
     public Vector2 startPos = new Vector2(0, 0);
+    private bool dead;
 
     public void Awake()
     {
@@ -78,8 +79,10 @@ public class PickUp : MonoBehaviour
                 }
             }
 
-            if (health <= 0)
+            // dead keeps the drop to one, even if more hits come before Destroy takes effect.
+            if (health <= 0 && !dead)
             {
+                dead = true;
                 UnityEngine.Object.Instantiate(deathFX, transform.position, Quaternion.identity);
 
                 // The drop inherits the crate's cell and index, so a random index chosen for the

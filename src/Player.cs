@@ -367,10 +367,9 @@ public class Player : MonoBehaviour
 		Vector3[] distToWPMap = new Vector3[6];		
 		float[] distToWPMapMag = new float[6];
 		int bestDir = -1;
-		// This starts above any expected mouse distance. The distance is stored truncated to int,
-		// so a later hex within the same whole unit can still win. If no hex is nearer than
-		// 100000, bestDir stays -1 and the index throws.
-		int distMagComp = 100000;
+		// This starts above any expected mouse distance. If no hex is nearer than 100000, bestDir
+		// stays -1 and the index throws.
+		float distMagComp = 100000;
 		
 		for (int i = 0; i < 6; i++)
 		{
@@ -381,7 +380,7 @@ public class Player : MonoBehaviour
 			distToWPMapMag[i] = (mousPos.point-distToWPMap[i]).magnitude;
 			if (distToWPMapMag[i] < distMagComp)
 			{
-				distMagComp = (int)distToWPMapMag[i];
+				distMagComp = distToWPMapMag[i];
 				bestDir = i;
 			}
 		}

@@ -208,8 +208,9 @@ public class Star : MonoBehaviour {
 	void OnDestroy()
 	{
 	statics.occupied[(int)oldPos.x + 500, (int)oldPos.y + 500] = false;
-	// Clears both the current and last-planned cell, covering death during a move.
-	statics.occupied[(int)(oldPos.x + heading.x + 500), (int)(oldPos.y + heading.y + 500)] = false;
+	// Clears the planned cell too while a move is planned, covering death during a move.
+	if(hasWP)
+		statics.occupied[(int)(oldPos.x + heading.x + 500), (int)(oldPos.y + heading.y + 500)] = false;
 	}
 	
 	//VECTOR FUNCTIONS
@@ -280,7 +281,7 @@ public class Star : MonoBehaviour {
 	{
 	Vector2 dir;
 	int shortest = -1;
-	int distShort = 100000;
+	float distShort = 100000;
 	
 	bool obstruct = false;
 	
@@ -297,15 +298,14 @@ public class Star : MonoBehaviour {
 		if(huntDist[i] < statics.r)
 			return huntDir[i];
 		
-		// Distances are truncated to int when stored, so ties within a unit favour the later
-		// direction.
+		// Ties favour the later direction.
 		if(distShort < huntDist[i])
 			continue;
 		
 		if(statics.occupied[(int)(oldPos.x + huntDir[i].x + 500), (int)(oldPos.y + huntDir[i].y + 500)])
 			continue;
 			
-		distShort = (int)huntDist[i];
+		distShort = huntDist[i];
 		shortest = i;
 		
 		obstruct = true;

@@ -222,6 +222,7 @@ namespace UnityEngine
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Min(float a, float b) { return a < b ? a : b; }
 	}
 
 	public static class Random

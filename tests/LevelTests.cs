@@ -15,9 +15,11 @@ public class LevelTests
 		Assert.True(statics.occupied[472, 528]);
 		Assert.False(statics.occupied[529, 500]);
 		Assert.True(statics.occupied[500, 503]);
+		Game.Find("Building_Destructible").GetComponent<Buildings>().size_X = 2;
 		Game.Play("mouse 7.5 13\nhold 2 Mouse0\nwait 20\npress F\nwait 20");
 		Assert.Null(Game.Find("Building_Destructible"));
 		Assert.False(statics.occupied[500, 503]);
+		Assert.False(statics.occupied[501, 503]);
 		Assert.NotNull(Game.Find("Building"));
 	}
 
@@ -103,6 +105,6 @@ public class LevelTests
 		Assert.Equal("cursor", cursor.text);
 		Assert.Equal(Engine.mouse.x - 16, cursor.rect.x, 3);
 		Assert.Equal(Screen.height - Engine.mouse.y - 16, cursor.rect.y, 3);
-		Assert.Equal(-1, Game.Find("Marker").transform.forward.z, 3);
+		Assert.Equal(1, Game.Find("Marker").transform.forward.x, 3);
 	}
 }

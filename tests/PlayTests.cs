@@ -50,6 +50,8 @@ public class PlayTests
 		Game.Play("hold 60 F");
 		Assert.Null(Game.Find("Shot_Blaster(Clone)"));
 		Assert.Null(Game.Find("Strike_Blade(Clone)"));
+		Game.Play("wait 20\nmouse 7.5 4\nhold 2 Mouse0\nwait 4");
+		Assert.True(Game.Off("Shot_Blaster(Clone)", 1, 0) < 8);
 	}
 
 	[Fact]
