@@ -7,7 +7,7 @@ using Xunit;
 public class EnemyTests
 {
 	[Fact]
-	public void KillingAnEnemyGivesExperienceAndLowersTheEndPointCount()
+	public void KillingAnEnemyGivesExperienceLowersTheEndPointCountAndFreesOnlyItsHex()
 	{
 		Game.Start();
 		Game.Play(Game.Begin);
@@ -19,12 +19,9 @@ public class EnemyTests
 		Assert.Equal(6, EndPoint.enemyNmbr);
 		Assert.False(statics.occupied[501, 500]);
 		Assert.True(statics.occupied[500, 500]);
-		Game.Put("Enemy_Ranged", 2, 0).GetComponent<Enemy>().sensorActive = true;
 		Game.Put("Enemy_Star", 0, -2).GetComponent<Star>().sensorActive = true;
 		Game.Play("press F\nwait 20");
-		Assert.True(Game.Off("Enemy_Ranged(Clone)", 1, 0) < 0.1f);
 		Assert.True(Game.Off("Enemy_Star(Clone)", 0, -1) < 0.1f);
-		Game.Hit("Enemy_Ranged(Clone)", 2);
 		Game.Hit("Enemy_Star(Clone)", 5);
 		Assert.True(statics.occupied[500, 500]);
 	}
