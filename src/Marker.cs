@@ -7,10 +7,9 @@ public class Marker : MonoBehaviour
 	public void  Update()
 	{
 		float dirX = 90f;
-		Quaternion transformrotation = transform.rotation;
 		// Turns the marker to 90 degrees about the vertical axis every frame, whichever way its
 		// parent faces.
-		transformrotation = Quaternion.Euler(0, dirX, 0);
+		Quaternion transformrotation = Quaternion.Euler(0, dirX, 0);
 		transform.rotation = transformrotation;
 	}
 }
