@@ -336,7 +336,6 @@ public class Crystal : MonoBehaviour {
 		var temp = (Transform) Instantiate (tempAttk, transform.position + new Vector3(0,yOffset,0), Quaternion.LookRotation(rotWP));
 			
 		((Projectile) temp.GetComponent(typeof(Projectile))).owner = "crystal1";
-		((Projectile) temp.GetComponent(typeof(Projectile))).life = (int)(((Projectile) temp.GetComponent(typeof(Projectile))).life);
 	}
 	
 	virtual public void fire2 (Transform tempAttk)

@@ -378,30 +378,29 @@ public class Enemy : MonoBehaviour {
 	public virtual Vector2 ranHead(object locNmbr)
 	{
 	    var segHead = new Vector2();
-		object loc = locNmbr;
 	    // Equals compares the boxed value, so only a boxed int 0..5 matches. Anything else gives a
 	    // zero heading.
-	    if (Equals(loc, 0))
+	    if (Equals(locNmbr, 0))
 		{
 			segHead = new Vector2(0,1);
 		}
-		else if (Equals(loc, 1))
+		else if (Equals(locNmbr, 1))
 		{
 			segHead = new Vector2(1,0);
 		}
-		else if (Equals(loc, 2))
+		else if (Equals(locNmbr, 2))
 		{
 			segHead = new Vector2(1,-1);
 		}
-		else if (Equals(loc, 3))
+		else if (Equals(locNmbr, 3))
 		{
 			segHead = new Vector2(0,-1);
 		}
-		else if (Equals(loc, 4))
+		else if (Equals(locNmbr, 4))
 		{
 			segHead = new Vector2(-1,0);
 		}
-		else if (Equals(loc, 5))
+		else if (Equals(locNmbr, 5))
 		{
 			segHead = new Vector2(-1,1);
 		}
@@ -493,7 +492,7 @@ public class Enemy : MonoBehaviour {
 		// duration 20 and speed 4 gives a shot every 5 ticks.
 		if (waitRate >= Mathf.Floor(statics.turnDuration/Mathf.Max(tempAttk.GetComponent<Projectile>().projSpeed,1)))
 		{
-			object dirV = null;
+			Vector3 dirV;
 			if ((newWP - oldWP).magnitude > 0)
 				dirV = (newWP - oldWP).normalized;
 			else
@@ -502,7 +501,7 @@ public class Enemy : MonoBehaviour {
 			//spawn and set up projectile
 			Transform tempProj = (Transform)Instantiate(tempAttk, 
 				newWP + new Vector3(0,yOffset,0),
-				Quaternion.LookRotation((Vector3)dirV));
+				Quaternion.LookRotation(dirV));
 			tempProj.GetComponent<Projectile>().owner = "enemy";
 		
 			//play sfx

@@ -101,9 +101,7 @@ public class PickUp : MonoBehaviour
         // later.
         if (!crate && item.tag == "Player")
         {
-            int control = index;
-
-            switch (control)
+            switch (index)
             {
                 case 0:
                     if (PlayerStatus.pick[0] < PlayerStatus.maxPowerUp)

@@ -44,7 +44,7 @@ public class Player : MonoBehaviour
 
 	void Awake () // Find marker object. Make player model invisible.
 	{
-		foreach (Transform child in transform.transform)
+		foreach (Transform child in transform)
 		{
 			if(child.gameObject.tag == "Marker")
 			{
@@ -340,24 +340,22 @@ public class Player : MonoBehaviour
 	/// </summary>
 	Vector2 ranHead(int locNmbr) // Returns heading(s).
 	{
-		Vector2 tempDir;
 		switch (locNmbr)
 		{
 			case 0:
-				return tempDir = new Vector2(0, 1);
+				return new Vector2(0, 1);
 			case 1:
-				return tempDir = new Vector2(1, 0);
+				return new Vector2(1, 0);
 			case 2:
-				return tempDir = new Vector2(1, -1);
+				return new Vector2(1, -1);
 			case 3:
-				return tempDir = new Vector2(0, -1);
+				return new Vector2(0, -1);
 			case 4:
-				return tempDir = new Vector2(-1, 0);
+				return new Vector2(-1, 0);
 			case 5:
-				tempDir = new Vector2(-1, 1);
-				return tempDir;
+				return new Vector2(-1, 1);
 			default:
-				return tempDir = new Vector2(0, 0);
+				return new Vector2(0, 0);
 		}
 	}
 	
@@ -396,7 +394,7 @@ public class Player : MonoBehaviour
 		if (waitProj >= projectile.GetComponent<Projectile>().rateOfFire)
 		{
 			waitRate+=1;
-			if(waitRate >= Mathf.Floor((float)(statics.turnDuration/Mathf.Max(projectile.GetComponent<Projectile>().projSpeed,1))))
+			if(waitRate >= Mathf.Floor(statics.turnDuration/Mathf.Max(projectile.GetComponent<Projectile>().projSpeed,1)))
 			{
 				Transform tempObj = Instantiate(projectile, lookWP+new Vector3(0,offset,0), Quaternion.LookRotation(lookWP-oldWP)) as Transform;
 				tempObj.GetComponent<Projectile>().owner = "player";

@@ -17,14 +17,14 @@ public class PlayerAnimation : MonoBehaviour
     {
         this.curPos = this.transform.position;
         this.lastPos = this.transform.position;
-        ((AnimationState)this.animation["fire"]).layer = 10;
-        ((AnimationState)this.animation["fire"]).blendMode = AnimationBlendMode.Additive;
-        ((AnimationState)this.animation["sword_attk"]).layer = 10;
-        ((AnimationState)this.animation["sword_attk"]).blendMode = AnimationBlendMode.Additive;
-        ((AnimationState)this.animation["mace_attk"]).layer = 10;
-        ((AnimationState)this.animation["mace_attk"]).blendMode = AnimationBlendMode.Additive;
-        ((AnimationState)this.animation["lance_attk"]).layer = 10;
-        ((AnimationState)this.animation["lance_attk"]).blendMode = AnimationBlendMode.Additive;
+        this.animation["fire"].layer = 10;
+        this.animation["fire"].blendMode = AnimationBlendMode.Additive;
+        this.animation["sword_attk"].layer = 10;
+        this.animation["sword_attk"].blendMode = AnimationBlendMode.Additive;
+        this.animation["mace_attk"].layer = 10;
+        this.animation["mace_attk"].blendMode = AnimationBlendMode.Additive;
+        this.animation["lance_attk"].layer = 10;
+        this.animation["lance_attk"].blendMode = AnimationBlendMode.Additive;
     }
 
     public virtual void Update()
@@ -93,10 +93,9 @@ public class PlayerAnimation : MonoBehaviour
 
         // Melee clips play only once the wait since the last melee reaches the equipped melee
         // projectile's rateOfFire; only melee values 3 to 5 have clips.
-        if (Player.secActive && Player.waitSec >= ((Projectile)((Player)((Component)this.transform).GetComponent(typeof(Player))).secAtt.GetComponent(typeof(Projectile))).rateOfFire)
+        if (Player.secActive && Player.waitSec >= ((Projectile)((Player)this.transform.GetComponent(typeof(Player))).secAtt.GetComponent(typeof(Projectile))).rateOfFire)
         {
-            var meleeWeapon = PlayerStatus.melee;
-            switch (meleeWeapon)
+            switch (PlayerStatus.melee)
             {
                 case 3:
                     this.animation.Play("sword_attk");
@@ -117,13 +116,13 @@ public class PlayerAnimation : MonoBehaviour
     /// </summary>
     public virtual float angleDir(Vector3 fwd, Vector3 targetDir, Vector3 up)
     {
-        Vector3 @perp = Vector3.Cross(fwd, targetDir);
-        float @dir = Vector3.Dot(@perp, up);
-        if (@dir > 0.0f)
+        Vector3 perp = Vector3.Cross(fwd, targetDir);
+        float dir = Vector3.Dot(perp, up);
+        if (dir > 0.0f)
         {
             return 1.0f;
         }
-        else if (@dir < 0.0f)
+        else if (dir < 0.0f)
         {
             return -1.0f;
         }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Holds player progress in statics so it survives scene loads and can be reset or saved by
@@ -231,7 +230,7 @@ public class PlayerStatus : MonoBehaviour
             GUI.DrawTexture(new Rect(5, (Screen.height - 68), this.GUIRank[PlayerStatus.level - 1].width / 1.1f, this.GUIRank[PlayerStatus.level - 1].height / 1.1f), this.GUIRank[PlayerStatus.level - 1]);
             // The bar's width scales with exp / expToLevel, at most full, and its x-offset moves
             // from 80 to 63 as it fills. Example: 500 of 1000 gives half width at x = 71.5.
-            GUI.DrawTexture(new Rect(63 + 17 * (1 - Mathf.Min(UnityBuiltins.parseFloat(PlayerStatus.exp) / UnityBuiltins.parseFloat(PlayerStatus.expToLevel), 1)), (Screen.height - 38), this.GUIEXP.width * Mathf.Min(UnityBuiltins.parseFloat(PlayerStatus.exp) / UnityBuiltins.parseFloat(PlayerStatus.expToLevel), 1), this.GUIEXP.height), this.GUIEXP, ScaleMode.StretchToFill);
+            GUI.DrawTexture(new Rect(63 + 17 * (1 - Mathf.Min((float)PlayerStatus.exp / PlayerStatus.expToLevel, 1)), (Screen.height - 38), this.GUIEXP.width * Mathf.Min((float)PlayerStatus.exp / PlayerStatus.expToLevel, 1), this.GUIEXP.height), this.GUIEXP, ScaleMode.StretchToFill);
             for (int _plHealth = 0; _plHealth < PlayerStatus.plHealth; _plHealth++)
             {
                 // Each of plHealth segments is 10 / plHealthMax of the base height, so the full

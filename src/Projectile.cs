@@ -38,7 +38,7 @@ public class Projectile : MonoBehaviour
             while (children.MoveNext())
             {
                 Transform child = (Transform)children.Current;
-                if (((UnityEngine.Object)child.gameObject).name == "Projectile_Base")
+                if (child.gameObject.name == "Projectile_Base")
                 {
                     this.projMesh = child;
                 }
@@ -81,13 +81,13 @@ public class Projectile : MonoBehaviour
                     float _v = Mathf.Round(this.transform.position.z / (statics.b * statics.r));
                     Vector2 _selectedHexagon = new Vector2(_u, _v);
                     Transform _disasterHex = (Transform)Instantiate(this.AoEProj, new Vector3((_selectedHexagon.x + statics.g * _selectedHexagon.y) * statics.r, 0, statics.b * _selectedHexagon.y * statics.r), Quaternion.Euler(0, 90, 0));
-                    ((Projectile)((Component)_disasterHex).GetComponent(typeof(Projectile))).damage = this.AoE;
-                    ((Projectile)((Component)_disasterHex).GetComponent(typeof(Projectile))).owner = this.owner;
+                    ((Projectile)_disasterHex.GetComponent(typeof(Projectile))).damage = this.AoE;
+                    ((Projectile)_disasterHex.GetComponent(typeof(Projectile))).owner = this.owner;
                     // Only player-owned area damage is scaled by the level multiplier; the int
                     // cast truncates, so AoE 3 at 1.6 gives 4.
                     if (this.owner == "player")
                     {
-                        ((Projectile)((Component)_disasterHex).GetComponent(typeof(Projectile))).damage = (int)(((Projectile)((Component)_disasterHex).GetComponent(typeof(Projectile))).damage * PlayerStatus.multiplier);
+                        ((Projectile)_disasterHex.GetComponent(typeof(Projectile))).damage = (int)(((Projectile)_disasterHex.GetComponent(typeof(Projectile))).damage * PlayerStatus.multiplier);
                     }
                 }
             }

@@ -142,7 +142,7 @@ public class Sensor : MonoBehaviour {
 		
 		health -= (item.GetComponent(typeof(Projectile)) as Projectile).damage;
 		// Drives the health marker's alpha cutoff: at 4 of 10 health the cutoff is 0.6.
-		marker.gameObject.renderer.material.SetFloat("_Cutoff",1-(float.Parse(health.ToString()))/(float.Parse(maxHealth.ToString())));
+		marker.gameObject.renderer.material.SetFloat("_Cutoff",1-(float)health/(float)maxHealth);
 		
 		//IMPACT SOUNDEFFECT
 		if(!(item.GetComponent(typeof(Projectile)) as Projectile).melee)

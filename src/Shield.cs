@@ -94,8 +94,7 @@ public class Shield : MonoBehaviour {
 	public Vector3 generateWP(Vector2 dir)
 	{
 	// Axial-to-world conversion of an offset: (1,0) gives (15,0,0) with r=15.
-	Vector3 wp = new Vector3((dir.x + statics.g*dir.y)*statics.r,0,statics.b*(dir.y)*statics.r);
-	return wp;
+	return new Vector3((dir.x + statics.g*dir.y)*statics.r,0,statics.b*(dir.y)*statics.r);
 	}
 	
 	//EXPLODE

@@ -171,7 +171,7 @@ public class Star : MonoBehaviour {
 		{
 		
 		health -= (item.GetComponent(typeof(Projectile)) as Projectile).damage;
-		marker.gameObject.renderer.material.SetFloat("_Cutoff",1-(float.Parse(health.ToString()))/(float.Parse(maxHealth.ToString())));
+		marker.gameObject.renderer.material.SetFloat("_Cutoff",1-(float)health/(float)maxHealth);
 		
 		//IMPACT SOUNDEFFECT
 		if(!(item.GetComponent(typeof(Projectile)) as Projectile).melee)
@@ -216,8 +216,7 @@ public class Star : MonoBehaviour {
 	//VECTOR FUNCTIONS
 	public Vector3 generateWP(Vector2 dir, Vector2 origin)
 	{
-	Vector3 wp = new Vector3((dir.x + origin.x + statics.g*(dir.y+origin.y))*statics.r,0,statics.b*(dir.y+origin.y)*statics.r);
-	return wp;
+	return new Vector3((dir.x + origin.x + statics.g*(dir.y+origin.y))*statics.r,0,statics.b*(dir.y+origin.y)*statics.r);
 	}
 	
 	public Vector2 ranHead(int locNmbr)

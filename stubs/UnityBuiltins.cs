@@ -1,4 +1,4 @@
-// Stand-in for UnityScript's builtins (not the engine): the two conversions the scripts call.
+// Stand-in for UnityScript's builtins (not the engine): the conversion the scripts call.
 using System.Globalization;
 
 namespace UnityScript.Lang
@@ -6,6 +6,5 @@ namespace UnityScript.Lang
 	public static class UnityBuiltins
 	{
 		public static int parseInt(string value) { return int.Parse(value, CultureInfo.InvariantCulture); }
-		public static float parseFloat(int value) { return value; }
 	}
 }
