@@ -23,10 +23,10 @@ public class MainMenu : MonoBehaviour
 	/// </summary>
 	private int[] resX = new int[12], resY = new int[12];
 	/// <summary>
-	/// i is the applied resolution index and j the one being picked in Options; k and l are the
-	/// picked and applied quality level.
+	/// resolution and quality are the preset index and quality level picked in Options;
+	/// resStore and qualityStore hold the applied ones.
 	/// </summary>
-	private int menuX, menuY, i, j, k, l;
+	private int menuX, menuY, resStore, resolution, quality, qualityStore;
 	private bool windowed, winStore;
 	/// <summary>
 	/// Volume steps from 1 to 10, where 5 maps to a listener volume of 1.0.
@@ -39,28 +39,28 @@ public class MainMenu : MonoBehaviour
 		resX = new int[12] {1024, 1152, 1280, 1280, 1280, 1280, 1280, 1360, 1366, 1600, 1600, 1600};
 		resY = new int[12] { 768, 864, 720, 768, 800, 960,1024, 768, 768, 900,1024,1200};
 		//the PlayerPref "currentResolution" is just a number, corresponding to the array of resolutions
-		i = PlayerPrefs.GetInt ("currentResolution", 0);
+		resStore = PlayerPrefs.GetInt ("currentResolution", 0);
 		//similarly, "quality" is just an int from 0 to 5
-		k = PlayerPrefs.GetInt ("quality", 0);
+		quality = PlayerPrefs.GetInt ("quality", 0);
 		// Defaults to windowed when no preference was ever saved.
 		windowed = (PlayerPrefs.GetInt ("windowed", 1) == 1 )? true : false;
 		audioVol = PlayerPrefs.GetInt ("audioVolume", 5);
-		QualitySettings.SetQualityLevel (k);
+		QualitySettings.SetQualityLevel (quality);
 		// The third argument is fullscreen, hence the negation of windowed.
-		Screen.SetResolution (resX[i], resY[i], !windowed);
-		menuX = resX[i] / 2;
-		menuY = resY[i] / 2;
+		Screen.SetResolution (resX[resStore], resY[resStore], !windowed);
+		menuX = resX[resStore] / 2;
+		menuY = resY[resStore] / 2;
 		// At 1280x720 this gives 640 - 72 = 568 pixels of button width.
-		buttonWidth = ((resX[i] / 2) - (resY[i] / 10));
+		buttonWidth = ((resX[resStore] / 2) - (resY[resStore] / 10));
 		// Integer scaling against the 768 base: at 720 rows, 28 * 720 / 768 = 26 and the font is
 		// 20 * 720 / 768 = 18.
-		buttonHeight = 28 * resY[i] / resY[0];
-		gStyle.fontSize = 20 * resY[i] / resY[0];
-		gStyleC.fontSize = 20 * resY[i] / resY[0];
+		buttonHeight = 28 * resY[resStore] / resY[0];
+		gStyle.fontSize = 20 * resY[resStore] / resY[0];
+		gStyleC.fontSize = 20 * resY[resStore] / resY[0];
 		AudioListener.volume = (audioVol) / 5.0f;
 		//this stores the setting values in case it's needed (e.g., bringing back the menu after it's closed)
-		j = i;
-		l = k;
+		resolution = resStore;
+		qualityStore = quality;
 		winStore = windowed;
 		audioStore = audioVol;
 	}
@@ -177,13 +177,13 @@ public class MainMenu : MonoBehaviour
 					exitMenu = true;
 				}
 				// Labels sit right of the buttons in the same rows, offset by buttonWidth.
-				if (!gameOver) GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[i] - buttonWidth), buttonHeight), "//continue game", gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[i] - buttonWidth), buttonHeight), "//restart level", gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[i] - buttonWidth), buttonHeight), "//start new game", gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 3, (resX[i] - buttonWidth), buttonHeight), "//save last checkpoint", gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[i] - buttonWidth), buttonHeight), "//load game", gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 5, (resX[i] - buttonWidth), buttonHeight), "//game options", gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 6, (resX[i] - buttonWidth), buttonHeight), "//exit game", gStyleC);
+				if (!gameOver) GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[resStore] - buttonWidth), buttonHeight), "//continue game", gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[resStore] - buttonWidth), buttonHeight), "//restart level", gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[resStore] - buttonWidth), buttonHeight), "//start new game", gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 3, (resX[resStore] - buttonWidth), buttonHeight), "//save last checkpoint", gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[resStore] - buttonWidth), buttonHeight), "//load game", gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 5, (resX[resStore] - buttonWidth), buttonHeight), "//game options", gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 6, (resX[resStore] - buttonWidth), buttonHeight), "//exit game", gStyleC);
 			}
 			//Restart Menu; have a confirm button and a return to main menu button
 			if (restartMenu)
@@ -264,12 +264,12 @@ public class MainMenu : MonoBehaviour
 				}
 				// A slot with no key shows as empty; otherwise its stored string is shown as the
 				// label.
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot1") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot1")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot2") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot2")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot3") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot3")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 3, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot4") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot4")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot5") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot5")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 5, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot6") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot6")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot1") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot1")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot2") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot2")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot3") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot3")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 3, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot4") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot4")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot5") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot5")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 5, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot6") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot6")), gStyleC);
 			}
 			if (loadMenu)
 			{
@@ -312,12 +312,12 @@ public class MainMenu : MonoBehaviour
 					mainMenu = true;
 					loadMenu = false;
 				}
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot1") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot1")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot2") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot2")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot3") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot3")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 3, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot4") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot4")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot5") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot5")), gStyleC);
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 5, (resX[i] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot6") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot6")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot1") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot1")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot2") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot2")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot3") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot3")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 3, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot4") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot4")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot5") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot5")), gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 5, (resX[resStore] - buttonWidth), buttonHeight), (!PlayerPrefs.HasKey ("Slot6") ? "//empty" : "//" + PlayerPrefs.GetString ("Slot6")), gStyleC);
 			}
 			if (optionsMenu)
 			{
@@ -331,39 +331,39 @@ public class MainMenu : MonoBehaviour
 					// left click step forward and right click step back.
 					if (Input.GetMouseButtonUp (0))
 					{
-						k += 1;
+						quality += 1;
 						// Wraps across the six quality levels 0 to 5.
-						if (k > 5) k = 0;
+						if (quality > 5) quality = 0;
 					}
 					if (Input.GetMouseButtonUp (1))
 					{
-						k -= 1;
-						if (k < 0) k = 5;
+						quality -= 1;
+						if (quality < 0) quality = 5;
 					}
 				}
-				// Shows the picked level k, which is not applied until Apply.
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[i] - buttonWidth), buttonHeight), ("//" + QualitySettings.names[k]), gStyleC);
+				// Shows the picked quality level, which is not applied until Apply.
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 0, (resX[resStore] - buttonWidth), buttonHeight), ("//" + QualitySettings.names[quality]), gStyleC);
 				
 				//Used for changing the Resolution
 				if (GUI.Button(new Rect((menuY / 5), menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 1, buttonWidth, buttonHeight), "changeResolution();", gStyle))
 				{
 					if (Input.GetMouseButtonUp(0))
 					{
-						j += 1;
+						resolution += 1;
 						// Wraps across the twelve resolution presets.
-						if (j > 11) j = 0;
+						if (resolution > 11) resolution = 0;
 					}
 					if (Input.GetMouseButtonUp(1))
 					{
-						j -= 1;
-						if (j < 0) j = 11;
+						resolution -= 1;
+						if (resolution < 0) resolution = 11;
 					}
 				}
-				// Shows the picked preset j, while the layout still uses the applied index i.
-				GUI.Label(new Rect((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[i] - buttonWidth), buttonHeight), "//" + resX[j] + " x " + resY[j], gStyleC);
+				// Shows the picked preset, while the layout still uses the applied resStore.
+				GUI.Label(new Rect((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 1, (resX[resStore] - buttonWidth), buttonHeight), "//" + resX[resolution] + " x " + resY[resolution], gStyleC);
 				//Used for toggling Fullscreen / Windowed mode
 				if (GUI.Button(new Rect((menuY / 5), menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 2, buttonWidth, buttonHeight), "fullscreen();", gStyle)) windowed = !windowed;
-				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[i] - buttonWidth), buttonHeight), "//" + !windowed, gStyleC);
+				GUI.Label (new Rect ((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 2, (resX[resStore] - buttonWidth), buttonHeight), "//" + !windowed, gStyleC);
 				//Used for changing audio volume
 				if (GUI.Button(new Rect((menuY / 5), menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 4, buttonWidth, buttonHeight), "changeVolume()", gStyle))
 				{
@@ -379,19 +379,19 @@ public class MainMenu : MonoBehaviour
 						if (audioVol < 1) audioVol = 10;
 					}
 				}
-				GUI.Label(new Rect((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[i] - buttonWidth), buttonHeight), "//" + audioVol, gStyleC);
+				GUI.Label(new Rect((menuY / 5) + buttonWidth, (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 4, (resX[resStore] - buttonWidth), buttonHeight), "//" + audioVol, gStyleC);
 				//Used for saving and quitting back to the preceding menu
 				if (GUI.Button(new Rect((menuY / 5), menuY + (menuY / 4) + (menuY / 15) + buttonHeight * 5, buttonWidth, buttonHeight), "apply();", gStyle))
 				{
 					//APPLYING THE SETTINGS
-					QualitySettings.SetQualityLevel(k);
-					Screen.SetResolution(resX[j], resY[j], !windowed);
+					QualitySettings.SetQualityLevel(quality);
+					Screen.SetResolution(resX[resolution], resY[resolution], !windowed);
 					// Set at a quarter because the menu is still open; resume raises it to full
 					// from audioStore.
 					AudioListener.volume = (float)audioVol / 5.0f * 0.25f;
 					//SAVING THE SETTINGS AS PLAYERPREFS
-					PlayerPrefs.SetInt("quality", k);
-					PlayerPrefs.SetInt("currentResolution", j);
+					PlayerPrefs.SetInt("quality", quality);
+					PlayerPrefs.SetInt("currentResolution", resolution);
 					PlayerPrefs.SetInt("windowed", (!windowed)?0:1);
 					PlayerPrefs.SetInt("audioVolume", audioVol);
 
@@ -403,18 +403,18 @@ public class MainMenu : MonoBehaviour
 					optionsMenu = false;
 					
 					//STORE THE VALUES, IF APPLY TO RESET BACK TO THIS
-					i = j;
-					l = k;
+					resStore = resolution;
+					qualityStore = quality;
 					winStore = windowed;
 					audioStore = audioVol;
 					
 					// ALTER CURRENT RESOLUTION
-					menuX = resX[i] / 2;
-					menuY = resY[i] / 2;
-					buttonWidth = ((resX[i] / 2) - (resY[i] / 10));
-					buttonHeight = 28 * resY[i] / resY[0];
-					gStyle.fontSize = 20 * resY[i] / resY[0];
-					gStyleC.fontSize = 20 * resY[i] / resY[0];
+					menuX = resX[resStore] / 2;
+					menuY = resY[resStore] / 2;
+					buttonWidth = ((resX[resStore] / 2) - (resY[resStore] / 10));
+					buttonHeight = 28 * resY[resStore] / resY[0];
+					gStyle.fontSize = 20 * resY[resStore] / resY[0];
+					gStyleC.fontSize = 20 * resY[resStore] / resY[0];
 				}
 				//Used for going back to the Main menu without applying
 				if (GUI.Button(new Rect((menuY / 5), (menuY) + (menuY / 4) + (menuY / 15) + buttonHeight * 6, buttonWidth, buttonHeight), "cancel();", gStyle))
@@ -423,8 +423,8 @@ public class MainMenu : MonoBehaviour
 					optionsMenu = false;
 					
 					//RESTORE THE PREVIOUS VALUES
-					j = i;
-					k = l;
+					resolution = resStore;
+					quality = qualityStore;
 					windowed = winStore;
 					audioVol = audioStore;
 				}
