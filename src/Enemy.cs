@@ -312,8 +312,8 @@ public class Enemy : MonoBehaviour {
 					//play audio
 					if (item.GetComponent<Projectile>().impactSFX)
 					{
-						AudioClip tempFX = item.GetComponent<Projectile>().impactSFX;
-						audio.PlayOneShot(tempFX);
+						AudioClip hitSFX = item.GetComponent<Projectile>().impactSFX;
+						audio.PlayOneShot(hitSFX);
 					}
 				}
 	

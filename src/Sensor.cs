@@ -151,8 +151,8 @@ public class Sensor : MonoBehaviour {
 			(item.GetComponent(typeof(Projectile)) as Projectile).life = 0;
 			if((item.GetComponent(typeof(Projectile)) as Projectile).impactSFX)
 				{
-				AudioClip shootSound = (item.GetComponent(typeof(Projectile)) as Projectile).impactSFX;
-				audio.PlayOneShot(shootSound);
+				AudioClip hitSFX = (item.GetComponent(typeof(Projectile)) as Projectile).impactSFX;
+				audio.PlayOneShot(hitSFX);
 				}
 			}
 		

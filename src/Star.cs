@@ -180,8 +180,8 @@ public class Star : MonoBehaviour {
 			(item.GetComponent(typeof(Projectile)) as Projectile).life = 0;
 			if((item.GetComponent(typeof(Projectile)) as Projectile).impactSFX)
 				{
-				AudioClip shootSound = (item.GetComponent(typeof(Projectile)) as Projectile).impactSFX;
-				audio.PlayOneShot(shootSound);
+				AudioClip hitSFX = (item.GetComponent(typeof(Projectile)) as Projectile).impactSFX;
+				audio.PlayOneShot(hitSFX);
 				}
 			}
 		
@@ -282,7 +282,7 @@ public class Star : MonoBehaviour {
 	int shortest = -1;
 	float distShort = 100000;
 	
-	bool obstruct = false;
+	bool found = false;
 	
 	
 	for(int i = 0; i < 6; i++)
@@ -307,13 +307,13 @@ public class Star : MonoBehaviour {
 		distShort = huntDist[i];
 		shortest = i;
 		
-		obstruct = true;
+		found = true;
 		
 		}
 		
 		
-	// obstruct is true when some free neighbour was found; otherwise the enemy holds still.
-	if(obstruct == false)
+	// Without a free neighbour the enemy holds still.
+	if(found == false)
 		dir = new Vector2(0,0);
 	else
 		dir = huntDir[shortest];
