@@ -75,8 +75,8 @@ public class Projectile : MonoBehaviour
                 if (this.AoE > 0)
                 {
                     // Converts the world position into skewed hex coordinates and rounds to the
-                    // nearest hex; line 475 applies the inverse to snap the spawn to that hex's
-                    // centre.
+                    // nearest hex; the Instantiate below applies the inverse to snap the spawn to
+                    // that hex's centre.
                     float _u = Mathf.Round(this.transform.position.x / statics.r - statics.g * this.transform.position.z / (statics.b * statics.r));
                     float _v = Mathf.Round(this.transform.position.z / (statics.b * statics.r));
                     Vector2 _selectedHexagon = new Vector2(_u, _v);

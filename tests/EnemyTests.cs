@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13-16: enemies, Star, Crystal, Sensor.</summary>
+/// <summary>Enemies, Star, Crystal, Sensor.</summary>
 public class EnemyTests
 {
 	[Fact]

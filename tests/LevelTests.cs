@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 17-20: level tiles, end point, message box, camera, cursor and animation.</summary>
+/// <summary>Level tiles, end point, message box, camera, cursor and animation.</summary>
 public class LevelTests
 {
 	[Fact]

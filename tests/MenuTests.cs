@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-5: splash, start, menu, save and load, options.</summary>
+/// <summary>Splash, start, menu, save and load, options.</summary>
 public class MenuTests
 {
 	[Fact]

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6-12: turns and moving, aim and attack, weapons, power-ups, pickups, health and
-/// lives, experience and HUD.</summary>
+/// <summary>Turns and moving, aim and attack, weapons, power-ups, pickups, health and lives,
+/// experience and HUD.</summary>
 public class PlayTests
 {
 	[Fact]
